@@ -1,3 +1,5 @@
+using System.Net;
+using System.Text;
 using System.Threading;
 using Dispositivo;
 using Xamarin.Essentials;
@@ -102,6 +104,25 @@ namespace verificador.Tests
             Assert.Contains($"Entrada \"{direccion}\"\n", tableta.Pantalla);
             Assert.Contains("Botón (Probar IP)\n", tableta.Pantalla);
             Assert.Equal(direccion, Preferences.Get("DIRECCIONIP", ""));
+        }
+
+        [Fact]
+        public void ProbarIP_UnaRespuestaSinMensaje_AvisaQueNoSePudoConectar()
+        {
+            var direccion = Servidor.DireccionCerrada();
+            using var escucha = new HttpListener();
+            escucha.Prefixes.Add($"http://{direccion}/");
+            escucha.Start();
+            escucha.GetContextAsync().ContinueWith(pedido =>
+            {
+                pedido.Result.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{}"));
+                pedido.Result.Response.Close();
+            });
+            var tableta = new Tableta();
+
+            ProbarIP(tableta, direccion);
+            Assert.Contains("Alerta \"Error\": No se pudo realizar la conexión con el servidor. (ok)", tableta.Pantalla);
+            Assert.DoesNotContain("Cargando", tableta.Pantalla);
         }
 
         /// <summary>Opens Configuracion, types the address with # for : and presses Probar IP.</summary>

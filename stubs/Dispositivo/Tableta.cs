@@ -38,6 +38,7 @@ namespace Dispositivo
         int pendientes;
         string cargando;
         AlertArguments alerta;
+        Exception falla;
         verificador.App app;
 
         /// <summary>What the screen shows now, as it was last printed.</summary>
@@ -68,21 +69,26 @@ namespace Dispositivo
                 }
                 catch (Exception ex)
                 {
-                    Console.Error.WriteLine(ex);
+                    falla = ex;
                 }
                 Interlocked.Decrement(ref pendientes);
             }
         }
 
-        /// <summary>Waits until the UI thread and its timers are idle and no loading box is open.</summary>
+        /// <summary>
+        /// Waits until the UI thread and its timers are idle and no loading box is open; an
+        /// exception that the app left unhandled ends it, as it does on the device.
+        /// </summary>
         public void Esperar()
         {
             var limite = DateTime.Now.AddSeconds(30);
             while (Volatile.Read(ref pendientes) > 0 || cargando != null)
             {
+                if (falla != null) break;
                 if (DateTime.Now > limite) throw new TimeoutException("La tableta sigue ocupada.");
                 Thread.Sleep(10);
             }
+            if (falla != null) throw new InvalidOperationException("La app se cerró por un error.", falla);
         }
 
         public void Escribir(string linea)
