@@ -34,7 +34,7 @@ namespace Dispositivo
         readonly BlockingCollection<Action> cola = new BlockingCollection<Action>();
         readonly Dictionary<Page, Entry> foco = new Dictionary<Page, Entry>();
         readonly HashSet<Entry> entradas = new HashSet<Entry>();
-        Thread hiloUI;
+        readonly Thread hiloUI;
         int pendientes;
         string cargando;
         AlertArguments alerta;
@@ -133,7 +133,7 @@ namespace Dispositivo
             var texto = new StringBuilder("== " + pagina.GetType().Name + "\n");
             foreach (var elemento in EnOrden(pagina))
             {
-                var inactivo = ((VisualElement)elemento).IsEnabled ? "" : " inactivo";
+                var inactivo = elemento is VisualElement vista && !vista.IsEnabled ? " inactivo" : "";
                 switch (elemento)
                 {
                     case Label etiqueta:
