@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Threading.Tasks;
 using verificador.Servicio;
 using Xamarin.Essentials;
@@ -13,16 +14,14 @@ namespace verificador.Tests
         public ServicioTests(Servidor servidor) => this.servidor = servidor;
 
         [Fact]
-        public async Task SinServidor_EstadoIPDaErrorYDamePrecioUnaListaVacia()
+        public async Task SinServidor_EstadoIPDaErrorYDamePrecioFalla()
         {
             var direccion = Servidor.DireccionCerrada();
             Preferences.Set("DIRECCIONIP", direccion);
             var servicio = new clsServicio();
 
             Assert.StartsWith("Error: ", (await servicio.EstadoIP(direccion)).mensaje);
-            var lista = await servicio.DamePrecio("7501055300075");
-            Assert.NotNull(lista);
-            Assert.Empty(lista);
+            await Assert.ThrowsAsync<HttpRequestException>(() => servicio.DamePrecio("7501055300075"));
         }
 
         [Fact]

@@ -40,12 +40,17 @@ namespace verificador.Tests
         }
 
         [Fact]
-        public void CodigoDesconocido_MuestraNoEncontradoEnRojoYDiezSegundosDespuesLaIndicacion()
+        public void CodigoDesconocidoOSinServidor_LoDiceEnRojoYDiezSegundosDespuesLaIndicacion()
         {
             var tableta = new Tableta();
 
             tableta.Escribir("0000000000000");
             Assert.Contains("Etiqueta \"CODIGO NO ENCONTRADO\" Red\nEtiqueta \"\" Blue\n", tableta.Pantalla);
+
+            // With no server to answer, the failure is shown, not an unknown code.
+            Preferences.Set("DIRECCIONIP", Servidor.DireccionCerrada());
+            tableta.Escribir("7501055300075");
+            Assert.EndsWith("Etiqueta \"No se pudo realizar la conexión con el servidor.\" Red\nEtiqueta \"\" Blue\nBotón ()\nEntrada (Escanea código de barras)\n", tableta.Pantalla);
 
             Thread.Sleep(10500);
             tableta.Esperar();

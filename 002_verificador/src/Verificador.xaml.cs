@@ -86,7 +86,16 @@ namespace verificador
             UserDialogs.Instance.ShowLoading("Buscando.");
             List<Modelo.clsInventario> Lista = new List<Modelo.clsInventario>();
             Servicio.clsServicio Instance = new Servicio.clsServicio();
-            Lista = await Instance.DamePrecio(txtCodigo.Text);
+            string Mensaje = "CODIGO NO ENCONTRADO";
+            try
+            {
+                Lista = await Instance.DamePrecio(txtCodigo.Text);
+            }
+            catch (Exception)
+            {
+                // A failed request is reported as such, not as an unknown code.
+                Mensaje = "No se pudo realizar la conexión con el servidor.";
+            }
 
 
             int Contador = Lista.Count();
@@ -110,7 +119,7 @@ namespace verificador
             {
             
                 lblDescripcion.TextColor = Color.Red;
-                lblDescripcion.Text = "CODIGO NO ENCONTRADO";
+                lblDescripcion.Text = Mensaje;
                 lblPrecio.Text = "";
             }
 

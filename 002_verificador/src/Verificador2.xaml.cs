@@ -75,7 +75,16 @@ namespace verificador
             UserDialogs.Instance.ShowLoading("Buscando.");
             List<clsInventario> lstBusqueda = new List<clsInventario>();
             clsServicio Servicio = new clsServicio();
-            lstBusqueda = await Servicio.DamePrecio(txtCodigo.Text);
+            string Mensaje = "CODIGO NO ENCONTRADO";
+            try
+            {
+                lstBusqueda = await Servicio.DamePrecio(txtCodigo.Text);
+            }
+            catch (Exception)
+            {
+                // A failed request is reported as such, not as an unknown code.
+                Mensaje = "No se pudo realizar la conexión con el servidor.";
+            }
             int TotalReg = lstBusqueda.Count();
             UserDialogs.Instance.HideLoading();
 
@@ -97,7 +106,7 @@ namespace verificador
             else
             {
                 lblDescripcion.TextColor = Color.Red;
-                lblDescripcion.Text = "CODIGO NO ENCONTRADO";
+                lblDescripcion.Text = Mensaje;
                 lblPrecio.Text = "";
 
             }

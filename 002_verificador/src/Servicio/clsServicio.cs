@@ -14,15 +14,15 @@ namespace verificador.Servicio
 {
     public class clsServicio
     {
-        HttpClient cliente = new HttpClient();
+        static HttpClient cliente = new HttpClient();
         public clsServicio()
         {
 
         }
 
         /// <summary>
-        /// Returns an empty list, never null, when the request or parsing fails, so callers can
-        /// check Count without a null test.
+        /// Returns an empty list, never null, when the answer can't be read, so callers can check
+        /// Count without a null test. A failed request throws, so callers can report it.
         /// </summary>
         public async System.Threading.Tasks.Task<List<clsInventario>> DamePrecio(string Codigo)
         {
@@ -33,7 +33,7 @@ namespace verificador.Servicio
             var Direccion = Preferences.Get("DIRECCIONIP", "192.168.3.123:81");
             var Modo = Preferences.Get("MODO", "");
 
-            var url = "http://" + Direccion+ "/api/inventario/DamePrecio?Codigo="+Codigo;
+            var url = "http://" + Direccion+ "/api/inventario/DamePrecio?Codigo="+Uri.EscapeDataString(Codigo);
             try
             {
                 var respuesta = await cliente.GetStringAsync(url);
@@ -42,7 +42,7 @@ namespace verificador.Servicio
                 Lista = JsonConvert.DeserializeObject<IEnumerable<clsInventario>>(respuesta).ToList();
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is HttpRequestException || ex is System.Threading.Tasks.TaskCanceledException))
             {
                 var mensaje = ex.Message;
             }
