@@ -44,7 +44,6 @@ namespace verificador.Servicio
             }
             catch (Exception ex) when (!(ex is HttpRequestException || ex is System.Threading.Tasks.TaskCanceledException))
             {
-                var mensaje = ex.Message;
             }
 
 
