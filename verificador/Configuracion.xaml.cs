@@ -47,8 +47,8 @@ namespace verificador
 
             try
             {
-                Servicio.clsServicio ss = new Servicio.clsServicio();
-                resultadoAPIIP = await ss.EstadoIP(IP);
+                Servicio.clsServicio servicio = new Servicio.clsServicio();
+                resultadoAPIIP = await servicio.EstadoIP(IP);
                 string mError = resultadoAPIIP.mensaje;
 
                 // Only the first five characters decide success; a message shorter than five
